@@ -1,0 +1,4 @@
+namespace DotNet2FMInterface
+{
+	enum TraceLevel { Off = 0, Trace = 1, Verbose = 2}
+}

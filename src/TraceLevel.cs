@@ -1,4 +1,4 @@
 namespace DotNet2FMInterface
 {
-	enum TraceLevel { Off = 0, Trace = 1, Verbose = 2}
+	enum TraceLevel { Off = 0, Error = 1, Trace = 2, Verbose = 3}
 }

@@ -181,8 +181,8 @@ namespace DotNet2FMInterface {
 			RegistryKey hKeySettings = GetSettingsRekKey(true);
 			msTraceFile = (string)hKeySettings.GetValue("TraceFile", "");
 			// A DisplayExceptions value stored as a non-DWORD type would make this cast throw.
-			// When the value is missing, the default is 0 and dialogs are off.
-			mbDisplayExceptions = (int)hKeySettings.GetValue("DisplayExceptions", (int)0) != 0;
+			// When the value is missing, the default is 1 and dialogs are on, as in the window.
+			mbDisplayExceptions = (int)hKeySettings.GetValue("DisplayExceptions", (int)1) != 0;
 			#region
 			Trace(TraceLevel.Verbose, @"**********************************************************************************");
 			Trace(TraceLevel.Trace, "Start of trace: {0}", DateTime.Now.ToString());

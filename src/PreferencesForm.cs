@@ -486,6 +486,7 @@ namespace DotNet2FMInterface
 			// position of the address in the label text.
 			lblNotRegistered2.Links.Clear();
 			lblNotRegistered2.Links.Add(69, 24, "http://www.maker.example");
+			tmrStartup.Enabled = true;
 
 			txtTraceFile.Text = (string)ComPlugin.GetSettingsRekKey(true).GetValue("TraceFile", "");
 			// A missing value means on, since the default is 1. The stored value is read as an

@@ -45,7 +45,7 @@ namespace DotNet2FMInterface.Tests
 
 		static object Setting(string sName)
 		{
-			using (RegistryKey hKey = Registry.CurrentUser.OpenSubKey(@"Software\calsaren\DotNet2FM"))
+			using (RegistryKey hKey = Registry.CurrentUser.OpenSubKey(TestHost.SettingsKey))
 				return hKey.GetValue(sName);
 		}
 
@@ -114,7 +114,7 @@ namespace DotNet2FMInterface.Tests
 			Assert.Contains("Thrown by Alpha", sTrace);
 
 			// With no DisplayExceptions value, a traced exception is shown in a message box.
-			using (RegistryKey hKey = Registry.CurrentUser.OpenSubKey(@"Software\calsaren\DotNet2FM", true)) {
+			using (RegistryKey hKey = Registry.CurrentUser.OpenSubKey(TestHost.SettingsKey, true)) {
 				hKey.SetValue("TraceFile", "");
 				hKey.DeleteValue("DisplayExceptions");
 			}

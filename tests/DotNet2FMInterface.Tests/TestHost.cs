@@ -13,6 +13,11 @@ namespace DotNet2FMInterface.Tests
 	/// </summary>
 	class TestHost : IEnvironment
 	{
+		/// <summary>
+		/// The key that ComPlugin.GetSettingsRekKey opens.
+		/// </summary>
+		public const string SettingsKey = @"Software\calsaren\DotNet2FM";
+
 		public List<string> Calls = new List<string>();
 
 		public int Evaluate(string sExpression, out IData result)
@@ -33,7 +38,7 @@ namespace DotNet2FMInterface.Tests
 		/// </summary>
 		public static ComPlugin NewComPlugin(string sTraceFile = "")
 		{
-			using (RegistryKey hKey = Registry.CurrentUser.CreateSubKey(@"Software\calsaren\DotNet2FM")) {
+			using (RegistryKey hKey = Registry.CurrentUser.CreateSubKey(SettingsKey)) {
 				hKey.SetValue("DisplayExceptions", 0);
 				hKey.SetValue("TraceFile", sTraceFile);
 			}

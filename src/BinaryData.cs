@@ -109,8 +109,8 @@ namespace DotNet2FMInterface
 			if(imgBuffer != null)
 			{
 				MemoryStream memoryStream = new MemoryStream(imgBuffer);
+				// The stream is left open: the image reads from it for as long as the image lives.
 				img = Image.FromStream(memoryStream);
-				memoryStream.Close();
 			}
 			return img;
 		}
@@ -129,7 +129,7 @@ namespace DotNet2FMInterface
 			string s = "Binary Data: \r\n";
 			foreach (DataItem di in maDataItems)
 			{
-				s += string.Format("DataType: '{0}', DataSize: {1}\r\n", di.DataType.ToString(), di.Buffer.Length);
+				s += string.Format("DataType: '{0}', DataSize: {1}\r\n", di.DataType.ToString(), di.Buffer != null ? di.Buffer.Length : 0);
 			}
 			return s;
 		}

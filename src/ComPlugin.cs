@@ -75,12 +75,12 @@ namespace DotNet2FMInterface {
 			RegistryKey hKey = null;
 			#region
 			if (bWritable) {
-				hKey = Registry.CurrentUser.CreateSubKey(sKey);
+				Registry.CurrentUser.CreateSubKey(sKey).Close();
 			}
 			#endregion
 			#region
 			// This runs in both branches. When writable, it reopens the key that CreateSubKey just
-			// made, and the handle CreateSubKey returned is dropped without being closed.
+			// made and closed.
 			hKey = Registry.CurrentUser.OpenSubKey(sKey, bWritable);
 			#endregion
 			return hKey;
@@ -183,6 +183,7 @@ namespace DotNet2FMInterface {
 			// A DisplayExceptions value stored as a non-DWORD type would make this cast throw.
 			// When the value is missing, the default is 1 and dialogs are on, as in the window.
 			mbDisplayExceptions = (int)hKeySettings.GetValue("DisplayExceptions", (int)1) != 0;
+			hKeySettings.Close();
 			#region
 			Trace(TraceLevel.Verbose, @"**********************************************************************************");
 			Trace(TraceLevel.Trace, "Start of trace: {0}", DateTime.Now.ToString());

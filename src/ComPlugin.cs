@@ -68,7 +68,7 @@ namespace DotNet2FMInterface {
 		/// With bWritable the key is created first, so the open that follows cannot return null. A
 		/// read-only open returns null when the key does not exist.
 		/// </summary>
-		internal RegistryKey GetSettingsRekKey(bool bWritable)
+		internal RegistryKey GetSettingsRegKey(bool bWritable)
 		{
 			string sKey = @"Software\calsaren\DotNet2FM";
 
@@ -178,7 +178,7 @@ namespace DotNet2FMInterface {
 		{
 			// Opened writable so the key exists on first run, and GetValue below then never runs
 			// on null.
-			RegistryKey hKeySettings = GetSettingsRekKey(true);
+			RegistryKey hKeySettings = GetSettingsRegKey(true);
 			msTraceFile = (string)hKeySettings.GetValue("TraceFile", "");
 			// A DisplayExceptions value stored as a non-DWORD type would make this cast throw.
 			// When the value is missing, the default is 1 and dialogs are on, as in the window.

@@ -488,10 +488,10 @@ namespace DotNet2FMInterface
 			lblNotRegistered2.Links.Add(69, 24, "http://www.maker.example");
 			tmrStartup.Enabled = true;
 
-			txtTraceFile.Text = (string)ComPlugin.GetSettingsRekKey(true).GetValue("TraceFile", "");
+			txtTraceFile.Text = (string)ComPlugin.GetSettingsRegKey(true).GetValue("TraceFile", "");
 			// A missing value means on, since the default is 1. The stored value is read as an
 			// int, matching the 1 or 0 written when the box changes.
-			cbDisplayExceptions.Checked = (0 != (int)ComPlugin.GetSettingsRekKey(true).GetValue("DisplayExceptions", 1));
+			cbDisplayExceptions.Checked = (0 != (int)ComPlugin.GetSettingsRegKey(true).GetValue("DisplayExceptions", 1));
 			UpdateRegisterInfo();
 			DataTable dt = new DataTable("Assembly Plugins");
 			dt.Columns.Add("Assembly");
@@ -643,13 +643,13 @@ namespace DotNet2FMInterface
 				txtTraceFile.Text = saveFileDialog.FileName;
 				// The choice is saved as soon as it is made, and only when the dialog returns OK.
 				// Text typed straight into the box is not written by this form.
-				ComPlugin.GetSettingsRekKey(true).SetValue("TraceFile", saveFileDialog.FileName);
+				ComPlugin.GetSettingsRegKey(true).SetValue("TraceFile", saveFileDialog.FileName);
             }
 		}
 
 		private void cbDisplayExceptions_CheckedChanged(object sender, System.EventArgs e)
 		{
-			ComPlugin.GetSettingsRekKey(true).SetValue("DisplayExceptions", cbDisplayExceptions.Checked ? 1 : 0);
+			ComPlugin.GetSettingsRegKey(true).SetValue("DisplayExceptions", cbDisplayExceptions.Checked ? 1 : 0);
 		}
 
 		private void tmrStartup_Tick(object sender, System.EventArgs e)

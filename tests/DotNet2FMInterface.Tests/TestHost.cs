@@ -14,7 +14,7 @@ namespace DotNet2FMInterface.Tests
 	class TestHost : IEnvironment
 	{
 		/// <summary>
-		/// The key that ComPlugin.GetSettingsRekKey opens.
+		/// The key that ComPlugin.GetSettingsRegKey opens.
 		/// </summary>
 		public const string SettingsKey = @"Software\calsaren\DotNet2FM";
 

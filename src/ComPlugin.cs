@@ -119,7 +119,7 @@ namespace DotNet2FMInterface {
 		/// example, an exception with two nested inners gives "Inner Exception (level 1)" and
 		/// "(level 2)" sections.
 		/// </summary>
-		private string TraceExcption(Exception ex)
+		private string TraceException(Exception ex)
 		{
 			string sMessage = ex.ToString();
 			sMessage += "\r\n";
@@ -139,7 +139,7 @@ namespace DotNet2FMInterface {
 
 		/// <summary>
 		/// A ReflectionTypeLoadException keeps the real causes in LoaderExceptions and not in
-		/// InnerException, so they are expanded here, recursing through TraceExcption.
+		/// InnerException, so they are expanded here, recursing through TraceException.
 		/// </summary>
 		private string TraceIfReflectionTypeLoadException(Exception ex)
 		{
@@ -147,7 +147,7 @@ namespace DotNet2FMInterface {
 				ReflectionTypeLoadException refex = (ReflectionTypeLoadException)ex;
 				string s = "Got a ReflectionTypeLoadException:\r\n";
 				foreach (Exception subex in refex.LoaderExceptions) {
-					s += TraceExcption(subex);
+					s += TraceException(subex);
 					s += "\r\n";
 				}
 				return s;
@@ -163,7 +163,7 @@ namespace DotNet2FMInterface {
 
 			string sMessage = string.Format(sFormat, aParams);
 			sMessage += "\r\n";
-			sMessage += TraceExcption(ex);
+			sMessage += TraceException(ex);
 			this.Trace(level, "{0}", sMessage);
 			#region
 			// This shows a modal box for every traced exception, which blocks the calling thread

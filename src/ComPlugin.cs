@@ -182,7 +182,7 @@ namespace DotNet2FMInterface {
 			msTraceFile = (string)hKeySettings.GetValue("TraceFile", "");
 			// A DisplayExceptions value stored as a non-DWORD type would make this cast throw.
 			// When the value is missing, the default is 1 and dialogs are on, as in the window.
-			mbDisplayExceptions = (int)hKeySettings.GetValue("DisplayExceptions", (int)1) != 0;
+			mbDisplayExceptions = (int)hKeySettings.GetValue("DisplayExceptions", 1) != 0;
 			hKeySettings.Close();
 			#region
 			Trace(TraceLevel.Verbose, @"**********************************************************************************");
@@ -214,7 +214,6 @@ namespace DotNet2FMInterface {
 				// A missing folder throws from GetFiles and is caught below, leaving no plugins
 				// loaded. Each file is loaded on its own, so one bad DLL does not stop the others.
 				foreach (FileInfo file in path.GetFiles("*.dll")) {
-					string sFile = file.FullName;
 					LoadAssembly(file);
 				}
 				Trace(TraceLevel.Trace, "Finishing loading assemblies: {0}", sPath);
@@ -279,9 +278,9 @@ namespace DotNet2FMInterface {
 				for (short i = 0; i < plugin.MethodCount; i++) {
 					// A method's public id is the plugin's MethodBase plus its local index. For
 					// example, base 100 with 3 methods gives ids 100, 101 and 102.
-					short sMethodNo = (short)(plugin.MethodBase + i);
+					short nMethodID = (short)(plugin.MethodBase + i);
 					IMethodInfo mi = plugin.GetMethodInfo(i);
-					ComMethodInfo comInfo = new ComMethodInfo(plugin.MethodBase, sMethodNo, mi.Name, mi.Prototype, mi.MinArgs, mi.MaxArgs, mi.Flags);
+					ComMethodInfo comInfo = new ComMethodInfo(plugin.MethodBase, nMethodID, mi.Name, mi.Prototype, mi.MinArgs, mi.MaxArgs, mi.Flags);
 					// The PluginID prefix keeps method names from different plugins apart, for
 					// example "Xy_Foo".
 					comInfo.Name = plugin.PluginID + "_" + comInfo.Name;
@@ -290,7 +289,7 @@ namespace DotNet2FMInterface {
 					
 					// The key is a boxed short, which matches the key added below. A lookup with
 					// an int of the same value would not find it.
-					LoadedMethod methodPrevious = (LoadedMethod)mhtMethods[sMethodNo];
+					LoadedMethod methodPrevious = (LoadedMethod)mhtMethods[nMethodID];
 					#region
 					if (methodPrevious != null) {
 						string sMessage = string.Format("'{0}' has conflicting method id:s with '{1}' and will not be loaded\r\n", mi.Name, methodPrevious.MethodInfo.Name);
@@ -451,9 +450,9 @@ namespace DotNet2FMInterface {
 						try {
 							// Turns the public id back into the plugin-local index that was used
 							// at load time. For example, 101 - 100 gives 1.
-							short sMethodNumber = (short)(method.MethodInfo.MethodID - method.MethodInfo.MethodBase);
+							short nMethodIndex = (short)(method.MethodInfo.MethodID - method.MethodInfo.MethodBase);
 							Trace(TraceLevel.Trace, "Plugin.InvokeMethod begin: {0}", method.MethodInfo.Name);
-							bool bResult = method.Plugin.InvokeMethod(sMethodNumber, environment, parms, result);
+							bool bResult = method.Plugin.InvokeMethod(nMethodIndex, environment, parms, result);
 							Trace(TraceLevel.Trace, "Plugin.InvokeMethod end: {0}, Result: {1}", method.MethodInfo.Name, bResult);
 							return bResult;
 						}
